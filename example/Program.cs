@@ -5,9 +5,18 @@ using ObdaLin.AppLib.APMT0A;
 
 namespace ObdaLin.Example
 {
-   class Program
+   public class Program
    {
       static void Main(string[] args)
+      {
+         ExchData reply = new AppProxy().TranMT20(Request(args));
+         foreach (var entry in reply)
+            Console.WriteLine(entry.Key + "=" + entry.Value);
+         if (reply.Count == 0)
+            Console.WriteLine("done");
+      }
+
+      public static ExchData Request(string[] args)
       {
          string[] names = { "w_sort", "w_ym", "mt_codel", "mt_codeh", "el_nol", "el_noh" };
          ExchTable tb = new ExchTable();
@@ -15,11 +24,7 @@ namespace ObdaLin.Example
             tb[names[i]] = i < args.Length ? args[i] : "";
          ExchData exData = new ExchData();
          exData["MT20A"] = tb;
-         ExchData reply = new AppProxy().TranMT20(exData);
-         foreach (var entry in reply)
-            Console.WriteLine(entry.Key + "=" + entry.Value);
-         if (reply.Count == 0)
-            Console.WriteLine("done");
+         return exData;
       }
    }
 }

@@ -61,8 +61,10 @@ namespace ObdaLin.DBAccess
          sql = Regex.Replace(sql, @"to_char\((\w+),'yyyy/mm/dd'\)", "strftime('%Y/%m/%d',$1)", ic);
          sql = Regex.Replace(sql, @"\bsysdate\b", "datetime('now','localtime')", ic);
          sql = Regex.Replace(sql, @"\s+from\s+dual\b", "", ic);
+         if (!sql.Contains("(+)"))
+            return sql;
          Match m = Regex.Match(sql, @"^(.*?\bfrom\s)(.*?)\swhere\s(.*?)(\sorder\s+by\s.*)?$", ic);
-         if (!sql.Contains("(+)") || !m.Success)
+         if (!m.Success)
             return sql;
          //a.x = t.col(+) 之條件改為 t 之 LEFT JOIN
          Dictionary<string, string> on = new Dictionary<string, string>();
@@ -79,9 +81,9 @@ namespace ObdaLin.DBAccess
          string from = tables[0].Trim();
          for (int i = 1; i < tables.Length; i++)
          {
-            string[] parts = tables[i].Trim().Split(' ');
-            string alias = parts[parts.Length - 1];
-            from += on.ContainsKey(alias) ? " left join " + tables[i].Trim() + " on " + on[alias] : " join " + tables[i].Trim();
+            string table = tables[i].Trim();
+            string alias = table.Substring(table.LastIndexOf(' ') + 1);
+            from += on.ContainsKey(alias) ? " left join " + table + " on " + on[alias] : " join " + table;
          }
          return m.Groups[1].Value + from + (where.Count > 0 ? " where " + string.Join(" and ", where) : "") + m.Groups[4].Value;
       }

@@ -37,11 +37,7 @@ namespace ObdaLin.AppLib.APMT0A.Tests
 
       static ExchData Run(params string[] values)
       {
-         ExchTable tb = new ExchTable();
-         string[] names = { "w_sort", "w_ym", "mt_codel", "mt_codeh", "el_nol", "el_noh" };
-         for (int i = 0; i < names.Length; i++)
-            tb[names[i]] = i < values.Length ? values[i] : "";
-         return new AppProxy().TranMT20(new ExchData { ["MT20A"] = tb });
+         return new AppProxy().TranMT20(ObdaLin.Example.Program.Request(values));
       }
 
       [Fact]
