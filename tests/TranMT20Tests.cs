@@ -41,20 +41,20 @@ namespace ObdaLin.AppLib.APMT0A.Tests
       }
 
       [Fact]
-      public void AnnualCountWritesSheetsOfTwentyLines()
+      public void AnnualCountWritesSheetsOfTwentyLinesPerWarehouse()
       {
          string sql = Bins + Earlier + "insert into mesel00h values ('N1','N','Y','Y');insert into mesmt00d1 values ('A1','N1','L','B1',1,0),('A1','E10','L','B3',1,0);";
          for (int i = 10; i < 35; i++)
-            sql += "insert into mesel00h values ('E" + i + "','Y','N','N');insert into mesmt00d1 values ('A" + (i % 2 + 1) + "','E" + i + "','L','B1',1,0);";
+            sql += "insert into mesel00h values ('E" + i + "','Y','N','N');insert into mesmt00d1 values ('A" + (i < 33 ? 1 : 2) + "','E" + i + "','L','B1',1,0);";
          Fill(sql);
 
          Assert.Empty(Run("1", "202612"));
          string list = "MTA" + DateTime.Now.ToString("yyyyMMdd");
-         Assert.Equal(list + "0001 20," + list + "0002 5", Query("select h.mt_list || ' ' || count(d.guid) from mesmt20h h left join mesmt20d1 d on d.mt_list = h.mt_list group by h.mt_list"));
+         Assert.Equal(list + "0001 W1 20," + list + "0002 W1 3," + list + "0003 W2 2", Query("select h.mt_list || ' ' || h.mt_whno || ' ' || count(d.guid) from mesmt20h h left join mesmt20d1 d on d.mt_list = h.mt_list group by h.mt_list"));
          string cards = Query("select mt_card || ' ' || mt_list from mesmt20d1 order by mt_card");
          Assert.StartsWith("000001 " + list + "0001,", cards);
          Assert.Contains("000020 " + list + "0001,000021 " + list + "0002,", cards);
-         Assert.EndsWith("000025 " + list + "0002", cards);
+         Assert.EndsWith("000024 " + list + "0003,000025 " + list + "0003", cards);
       }
 
       [Theory]

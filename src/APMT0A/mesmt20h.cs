@@ -116,6 +116,7 @@ namespace ObdaLin.AppLib.APMT0A
             string buf="";
             int cc=0;
             string nou ="000000";
+            string wwhno="";
             sql = "select to_char(sysdate,'yyyy/mm/dd') from dual";
             string wdate = SQLdb.ExecuteScalar(sql).ToString().Replace("'", "''");
             foreach(DataRow dr in dt.Rows)
@@ -130,10 +131,11 @@ namespace ObdaLin.AppLib.APMT0A
                string mt_qty=dr["mt_qty"].ToString().Replace("'", "''");
                string mt_qty1=dr["mt_qty1"].ToString();
                string vc = cc.ToString(nou);
-               if (icrd==21)
+               if (icrd==21 || mt_whno!=wwhno)
                   icrd=1;
                if (icrd==1)
                {
+                  wwhno=mt_whno;
                   string guid =  System.Guid.NewGuid().ToString();
                   buf = ObdaLin.APSYS.AppServer.AutoNOA(SQLdb,wdate,"MT","A","mesmt20h","mt_list","");
                   buf = (buf ?? "").Replace("'", "''");
