@@ -129,7 +129,6 @@ namespace ObdaLin.AppLib.APMT0A
                string lot_no=dr["lot_no"].ToString().Replace("'", "''");
                string bin_no=dr["bin_no"].ToString().Replace("'", "''");
                string mt_qty=dr["mt_qty"].ToString().Replace("'", "''");
-               string mt_qty1=dr["mt_qty1"].ToString();
                string vc = cc.ToString(nou);
                if (icrd==21 || mt_whno!=wwhno)
                   icrd=1;
