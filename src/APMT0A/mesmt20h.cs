@@ -19,7 +19,7 @@ namespace ObdaLin.AppLib.APMT0A
 
       public ExchData TranMT20(ExchData Parameters)
       {
-         string wvalue0="','";
+         string wsep="','";
          InitilizeParam(Parameters);
          try
          {
@@ -112,41 +112,41 @@ namespace ObdaLin.AppLib.APMT0A
                   break;
             }
                   DataTable dt =  SQLdb.ExecuteQuery(sql);
-            int icrd=0;
-            string buf="";
-            int cc=0;
-            string nou ="000000";
+            int iline=0;
+            string wmt_list="";
+            int icard=0;
+            string wcardformat ="000000";
             string wwhno="";
             sql = "select to_char(sysdate,'yyyy/mm/dd') from dual";
             string wdate = SQLdb.ExecuteScalar(sql).ToString().Replace("'", "''");
             foreach(DataRow dr in dt.Rows)
             {
-               cc++;
-               icrd++;
+               icard++;
+               iline++;
                string mt_whno=dr["mt_whno"].ToString().Replace("'", "''");
                string mt_area=dr["mt_area"].ToString().Replace("'", "''");
                string el_no=dr["el_no"].ToString().Replace("'", "''");
                string lot_no=dr["lot_no"].ToString().Replace("'", "''");
                string bin_no=dr["bin_no"].ToString().Replace("'", "''");
                string mt_qty=dr["mt_qty"].ToString().Replace("'", "''");
-               string vc = cc.ToString(nou);
-               if (icrd==21 || mt_whno!=wwhno)
-                  icrd=1;
-               if (icrd==1)
+               string mt_card = icard.ToString(wcardformat);
+               if (iline==21 || mt_whno!=wwhno)
+                  iline=1;
+               if (iline==1)
                {
                   wwhno=mt_whno;
                   string guid =  System.Guid.NewGuid().ToString();
-                  buf = ObdaLin.APSYS.AppServer.AutoNOA(SQLdb,wdate,"MT","A","mesmt20h","mt_list","");
-                  buf = (buf ?? "").Replace("'", "''");
+                  wmt_list = ObdaLin.APSYS.AppServer.AutoNOA(SQLdb,wdate,"MT","A","mesmt20h","mt_list","");
+                  wmt_list = (wmt_list ?? "").Replace("'", "''");
                   sql = "insert into mesmt20h (guid,mt_code,mt_date,mt_id,mt_list,mt_ym,mt_whno) "  + 
-                      " values( '"+guid+wvalue0+wsort+wvalue0+wdate+wvalue0+"1"+wvalue0+buf+wvalue0+wym+wvalue0+mt_whno+"')";
+                      " values( '"+guid+wsep+wsort+wsep+wdate+wsep+"1"+wsep+wmt_list+wsep+wym+wsep+mt_whno+"')";
                   SQLdb.ExecuteNonQuery(sql);
                }
                string mt_cnldate=wdate;
                string mt_cnlid="";
                string guid1 =  System.Guid.NewGuid().ToString();
-               sql = "insert into MESMT20D1  (BIN_NO,CNL_DATE,CNL_USER,EL_NO,GUID, LOT_NO,MT_AREA,MT_CARD,MT_LIST,MT_QTY,MT_YM	) values  ('" + bin_no+wvalue0+mt_cnldate+wvalue0+mt_cnlid+ wvalue0+el_no+wvalue0 +
-                      guid1+wvalue0+lot_no+wvalue0+mt_area+wvalue0+vc +wvalue0+buf+wvalue0+mt_qty+wvalue0+wym+"')";
+               sql = "insert into MESMT20D1  (BIN_NO,CNL_DATE,CNL_USER,EL_NO,GUID, LOT_NO,MT_AREA,MT_CARD,MT_LIST,MT_QTY,MT_YM	) values  ('" + bin_no+wsep+mt_cnldate+wsep+mt_cnlid+ wsep+el_no+wsep +
+                      guid1+wsep+lot_no+wsep+mt_area+wsep+mt_card +wsep+wmt_list+wsep+mt_qty+wsep+wym+"')";
 
                   SQLdb.ExecuteNonQuery(sql);
                                  
